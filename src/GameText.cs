@@ -1,6 +1,5 @@
 using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
 /// A floating damage number that bobs, starts fading after 0.2 seconds and is destroyed after 1
