@@ -47,18 +47,18 @@ public static class Program
 
         GameObject prefabs = new GameObject("Prefabs");
         prefabs.SetActive(false);
-        GameObject impact = Prefab("Impact", prefabs);
+        GameObject impact = Child("Impact", prefabs);
         impact.AddComponent<Impact>();
-        GameObject spore = Prefab("Spore", prefabs);
+        GameObject spore = Child("Spore", prefabs);
         spore.AddComponent<Projectile>().impactPrefab = impact;
         spore.AddComponent<CircleCollider2D>().isTrigger = true;
         spore.GetComponent<CircleCollider2D>().radius = 0.05f;
-        GameObject baby = Prefab("BabyMushroom", prefabs);
+        GameObject baby = Child("BabyMushroom", prefabs);
         BabyMushroom babyMushroom = baby.AddComponent<BabyMushroom>();
         babyMushroom.damage = 30;
         babyMushroom.impactPrefab = impact;
         baby.AddComponent<CircleCollider2D>().radius = 0.2f;
-        GameObject gameText = Prefab("GameText", prefabs);
+        GameObject gameText = Child("GameText", prefabs);
         gameText.AddComponent<TextMeshPro>();
         gameText.AddComponent<GameText>();
 
@@ -102,8 +102,6 @@ public static class Program
     {
         return Engine.objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<T>()).Where(c => c != null);
     }
-
-    private static GameObject Prefab(string name, GameObject holder) => Child(name, holder);
 
     private static GameObject Child(string name, GameObject parent)
     {
