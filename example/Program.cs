@@ -69,7 +69,7 @@ public static class Program
         playerBehaviour.shootSound = new GameObject("ShootSound").AddComponent<AudioSource>();
         AudioSource hitSound = new GameObject("HitSound").AddComponent<AudioSource>();
         AudioSource dieSound = new GameObject("DieSound").AddComponent<AudioSource>();
-        Vector3[] places = { new Vector3(1.5f, 1, 0), new Vector3(-3, 1, 0), new Vector3(6, -1, 0) };
+        Vector3[] places = { new Vector3(1.5f, 1, 0), new Vector3(-3, 1, 0), new Vector3(7, -1, 0) };
         for (int i = 0; i < places.Length; i++)
         {
             GameObject enemy = new GameObject("Enemy" + (i + 1)) { tag = "Enemy" };
