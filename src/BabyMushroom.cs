@@ -26,6 +26,7 @@ public class BabyMushroom : MonoBehaviour
     {
         GameObject impact = Instantiate(impactPrefab, transform.position, Quaternion.Euler(0, 0, Random.Range(0f, 360f)));
         Destroy(gameObject);
+        enabled = false;
     }
     void OnCollisionEnter2D(Collision2D other)
     {
@@ -34,7 +35,7 @@ public class BabyMushroom : MonoBehaviour
             Enemy enemy = other.gameObject.GetComponent<Enemy>();
             if (enemy != null)
             {
-                if (!enemy.isDead)
+                if (!enemy.isDead && enabled)
                 {
                     // Die only queues destruction for the end of the frame, so this component is
                     // still valid for the Hurt call below.
@@ -55,7 +56,7 @@ public class BabyMushroom : MonoBehaviour
             Enemy enemy = other.GetComponent<Enemy>();
             if (enemy != null)
             {
-                if (!enemy.isDead)
+                if (!enemy.isDead && enabled)
                 {
                     this.Die();
                     enemy.Hurt(this);

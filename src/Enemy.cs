@@ -115,6 +115,7 @@ public class Enemy : MonoBehaviour
             {
                 GameObject impact = Instantiate(babyPrefab, transform.position, Quaternion.identity);
                 Destroy(gameObject);
+                enabled = false;
             }
         }
     }

@@ -51,6 +51,7 @@ public class Projectile : MonoBehaviour
     {
         GameObject impact = Instantiate(impactPrefab, transform.position, Quaternion.Euler(0, 0, Random.Range(0f, 360f)));
         Destroy(gameObject);
+        enabled = false;
     }
 
     void OnTriggerEnter2D(Collider2D other)
@@ -61,7 +62,7 @@ public class Projectile : MonoBehaviour
             Enemy enemy = other.GetComponent<Enemy>();
             if (enemy != null)
             {
-                if (!enemy.isDead)
+                if (!enemy.isDead && enabled)
                 {
                     // Die only queues destruction, so damage and position are still readable in
                     // Hurt.

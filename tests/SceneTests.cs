@@ -179,7 +179,8 @@ public class SceneTests
         Run(1.5f);
         Assert.Equal(-20, enemy.health);
         Assert.Empty(Program.Live<BabyMushroom>());
-        Run(0.5f);
+        // A slow frame, whose fixed steps pass the two seconds more than once.
+        Engine.Step(0.5f);
         Assert.Empty(Program.Live<Enemy>());
         Assert.Single(Program.Live<BabyMushroom>());
     }

@@ -194,6 +194,8 @@ namespace UnityEngine
 
     public class MonoBehaviour : Component
     {
+        /// <summary>Off, it gets no Start, FixedUpdate or Update; contact messages still come.</summary>
+        public bool enabled = true;
     }
 
     public class Transform : Component
@@ -345,7 +347,7 @@ namespace UnityEngine
 
         private static void Send(string message)
         {
-            foreach (Component component in Live().Where(c => c.awoken))
+            foreach (Component component in Live().Where(c => c.awoken && (c as MonoBehaviour)?.enabled != false))
             {
                 if (!component.started)
                 {
