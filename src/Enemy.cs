@@ -113,7 +113,7 @@ public class Enemy : MonoBehaviour
             deadTimer += Time.deltaTime;
             if (deadTimer > 2)
             {
-                GameObject impact = Instantiate(babyPrefab, transform.position, Quaternion.identity);
+                Instantiate(babyPrefab, transform.position, Quaternion.identity);
                 Destroy(gameObject);
                 enabled = false;
             }

@@ -49,7 +49,7 @@ public class Projectile : MonoBehaviour
 
     private void Die()
     {
-        GameObject impact = Instantiate(impactPrefab, transform.position, Quaternion.Euler(0, 0, Random.Range(0f, 360f)));
+        Instantiate(impactPrefab, transform.position, Quaternion.Euler(0, 0, Random.Range(0f, 360f)));
         Destroy(gameObject);
         enabled = false;
     }
