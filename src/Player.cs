@@ -53,7 +53,6 @@ public class Player : MonoBehaviour
     {
         velocity.x = Input.GetAxis("Horizontal");
         velocity.y = Input.GetAxis("Vertical");
-        bool fireHeld = Input.GetButton("Fire1");
 
         transform.position += moveSpeed * Time.deltaTime * velocity;
     }

@@ -84,15 +84,13 @@ namespace UnityEngine
         public static float unscaledDeltaTime { get; internal set; }
     }
 
-    /// <summary>Input as the host sets it: axes by name, held buttons, and the mouse's place on the screen.</summary>
+    /// <summary>Input as the host sets it: axes by name and the mouse's place on the screen.</summary>
     public static class Input
     {
         public static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
-        public static readonly HashSet<string> buttons = new HashSet<string>();
         public static Vector3 mousePosition { get; set; }
 
         public static float GetAxis(string axisName) => axes.GetValueOrDefault(axisName);
-        public static bool GetButton(string buttonName) => buttons.Contains(buttonName);
     }
 
     public class Object
