@@ -147,9 +147,7 @@ public class Enemy : MonoBehaviour
         Game.Instance.SpawnDamageText(babyMushroom.damage, babyMushroom.transform.position);
         // Pushes the enemy straight away from the player, not along the mushroom's path, and at 10
         // against a projectile's 2 this hit throws it five times as far.
-        Vector3 dir = (transform.position - Game.Instance.PlayerPos()).normalized;
-
-        knockbackDirection = dir;
+        knockbackDirection = (transform.position - Game.Instance.PlayerPos()).normalized;
         knockbackTimer = KNOCKBACK_TIME;
         knockbackSpeed = 10;
         hitSound.Play();

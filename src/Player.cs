@@ -43,8 +43,7 @@ public class Player : MonoBehaviour
     void Update()
     {
 
-        Vector3 crossHairWorldPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-        crosshair.transform.position = crossHairWorldPos;
+        crosshair.transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
         UpdateShoot();
     }
