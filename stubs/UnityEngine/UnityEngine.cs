@@ -190,10 +190,14 @@ namespace UnityEngine
         }
     }
 
-    public class MonoBehaviour : Component
+    public class Behaviour : Component
     {
-        /// <summary>Off, it gets no Start, FixedUpdate or Update; contact messages still come.</summary>
+        /// <summary>Off, a collider touches nothing and a MonoBehaviour gets no Start, FixedUpdate or Update; its contact messages still come.</summary>
         public bool enabled = true;
+    }
+
+    public class MonoBehaviour : Behaviour
+    {
     }
 
     public class Transform : Component
@@ -266,9 +270,8 @@ namespace UnityEngine
         public bool simulated = true;
     }
 
-    public class Collider2D : Component
+    public class Collider2D : Behaviour
     {
-        public bool enabled = true;
         public bool isTrigger;
     }
 
